@@ -61,7 +61,6 @@ namespace SolbeRa.Activities
 
             if (clsDTFirmaList.dtFIRMALIST.Rows.Count == 0)
             {
-                WebSvc.SektorFrListAsync(true);
                 WebSvc.SektorFrListCompleted += WebSvc_SektorFrListCompleted;
             }
             else
@@ -414,8 +413,8 @@ namespace SolbeRa.Activities
             if (locMgr.AllProviders.Contains(LocationManager.NetworkProvider)
             && locMgr.IsProviderEnabled(LocationManager.NetworkProvider))
             {
-                Android.Net.Uri uri = Android.Net.Uri.Parse(string.Format(CultureInfo.InvariantCulture, WebSvc.GoogleMap() + "{0},{1}", clsDataTransfer.FrKonumLatitude, clsDataTransfer.FrKonumLongitude));
-                Intent intent = new Intent(Intent.ActionView, uri);
+                Intent intent = new Intent(this, typeof(HaritaVaris));
+                intent.PutExtra("FirmaAdi", marker.Title);
                 StartActivity(intent);
             }
             else

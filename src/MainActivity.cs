@@ -23,7 +23,7 @@ using SolbeRa.WebServis;
 
 namespace SolbeRa.Activities
 {
-    [Activity(Label = "Zalnoza Osb ", Icon = "@drawable/Icon")]
+    [Activity(Label = "Zalnoza Osb ", MainLauncher = true, Icon = "@drawable/Icon")]
     public class MainActivity : BaseActivity
     {
         protected override int LayoutResource => Resource.Layout.Main;
@@ -57,6 +57,7 @@ namespace SolbeRa.Activities
                 // The handler is attached after the async call starts. This works because the
                 // completion event is raised later through the event queue.
                 WebSvc.SmGetirCompleted += WebSvc_SmGetirCompleted;
+                WebSvc.BildirimlerCompleted += WebSvc_BildirimCompleted;
             }
             else
             {
@@ -95,7 +96,7 @@ namespace SolbeRa.Activities
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Sektorler)
                     {
-                        var activity3 = new Intent(this, typeof(BolgeBirimleri));
+                        var activity3 = new Intent(this, typeof(SektorListesi));
                         StartActivity(activity3);
                     }
 
@@ -157,8 +158,7 @@ namespace SolbeRa.Activities
             }
             catch (System.Exception)
             {
-                // This method is never subscribed in this class. On an exception it adds itself
-                // again, so each failure adds one more subscription.
+                // On an exception it adds itself again, so each failure adds one more subscription.
                 WebSvc.BildirimlerCompleted += WebSvc_BildirimCompleted;
             }
         }
@@ -221,6 +221,9 @@ namespace SolbeRa.Activities
                     submenu.Item.SetIcon(Resource.Drawable.ic_menus);
                 }
                 dlg.Dismiss();
+                // Announcements are asked for once the menu has arrived: the service takes one
+                // outstanding call at a time.
+                WebSvc.BildirimlerAsync(true);
             }
             catch (System.Exception)
             {

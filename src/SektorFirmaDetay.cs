@@ -46,7 +46,7 @@ namespace SolbeRa.Activities
 		#region Değişkenler
 
 		Android.Gms.Maps.Model.LatLng FirmaKonum = new Android.Gms.Maps.Model.LatLng(0, 0);
-		SolbeRa WebSvc = new SolbeRa();
+		WebServis.SolbeRa WebSvc = new WebServis.SolbeRa();
 
 		TextView lblFirmaAdi;
 		TextView lblFrTelefon;

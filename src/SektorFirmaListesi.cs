@@ -45,7 +45,7 @@ namespace SolbeRa.Activities
 
 		int i;
 
-		SolbeRa WebSvc = new SolbeRa();
+		WebServis.SolbeRa WebSvc = new WebServis.SolbeRa();
 
 		#endregion
 

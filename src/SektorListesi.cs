@@ -29,7 +29,7 @@ namespace SolbeRa.Activities
 		List<clsSektorListesi> yeniListe = new List<clsSektorListesi>();
 
 		ListView lstSektorListe;
-		SolbeRa WebSvc = new SolbeRa();
+		WebServis.SolbeRa WebSvc = new WebServis.SolbeRa();
 		ProgressDialog dlg;
 
 		#endregion

@@ -14,6 +14,8 @@ namespace SolbeRa.Activities
         WebView web_view;
 
         protected override int LayoutResource => Resource.Layout.yonetim;
+
+        protected virtual string Sayfa => "http://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93";
  
 
 
@@ -23,7 +25,7 @@ namespace SolbeRa.Activities
             web_view = FindViewById<WebView>(Resource.Id.axWebBrowser1);
             web_view.Settings.JavaScriptEnabled = true;
             web_view.Settings.DomStorageEnabled = true;
-            web_view.LoadUrl("http://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93");
+            web_view.LoadUrl(Sayfa);
             web_view.SetWebViewClient(new HelloWebViewClient());
         }
 

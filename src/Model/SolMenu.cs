@@ -1,0 +1,8 @@
+namespace SolbeRa.Model
+{
+	public class SolMenu
+	{
+		public int MenuID { get; set; }
+		public string Link { get; set; }
+	}
+}

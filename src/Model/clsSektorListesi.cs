@@ -1,0 +1,7 @@
+namespace SolbeRa.Model
+{
+	public class clsSektorListesi
+	{
+		public string sektorAdi { get; set; }
+	}
+}

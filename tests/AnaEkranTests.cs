@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace SolbeRa.Tests
+{
+	public class AnaEkranTests : Telefon
+	{
+		[Fact]
+		public void Baslangicta_ana_ekran_dugmeleri_ve_yan_menu_gorunur()
+		{
+			Baslat();
+
+			Assert.StartsWith("== MainActivity: Zalnoza Osb", Ekran);
+			Assert.Contains("btnFirmaListesi: Firma Listesi\nbtnHarita: Harita", Ekran);
+			Assert.Contains("menu_Hakkimizda Hakkımızda | menu_SurumBilgi Sürüm Bilgisi | menu_Duyurular Duyurular | menu_Idare Yönetim Kurulu | menu_Sektorler Sektörler | menu_Galeri Galeri | menu_Mutesebbis Müteşebbis Heyeti", Ekran);
+			Assert.Contains("Kurumsal [Basın Odası | İletişim] | Hizmetler [İş İlanları | Eğitim Duyuruları]", Ekran);
+		}
+	}
+}
