@@ -43,18 +43,20 @@ namespace Android
 			if (Thread.CurrentThread == main) action(); else Post(_ => action(), null);
 		}
 
-		// Runs posts until nothing is queued and no operation is outstanding.
-		internal void RunUntilIdle()
+		// Runs posts until nothing is queued and no operation is outstanding, for 30 s at most.
+		internal bool RunUntilIdle()
 		{
 			main = Thread.CurrentThread;
 			SetSynchronizationContext(this);
+			var end = DateTime.Now.AddSeconds(30);
 			while (true)
 			{
 				Action next;
 				lock (queue)
 				{
+					if (DateTime.Now > end) return false;
 					while (queue.Count == 0)
-						if (operations <= 0 || !Monitor.Wait(queue, 30000)) return;
+						if (operations <= 0 || !Monitor.Wait(queue, Math.Max(0, (int)(end - DateTime.Now).TotalMilliseconds))) return operations <= 0;
 					next = queue.Dequeue();
 				}
 				next();
@@ -68,6 +70,7 @@ namespace Android
 		static Type resource;
 		static XElement manifest;
 		static Dictionary<string, Type> viewTypes;
+		static bool idle;
 		internal static Looper Looper;
 		internal static Context AppContext;
 		internal static HashSet<string> Granted;
@@ -99,7 +102,7 @@ namespace Android
 			Events.Clear();
 			Connected = LocationOn = true;
 			Launch(new Intent(AppContext, app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)));
-			Looper.RunUntilIdle();
+			idle = Looper.RunUntilIdle();
 			return Screen();
 		}
 
@@ -227,7 +230,7 @@ namespace Android
 				case "show": break;
 				default: throw new ArgumentException("unknown command: " + command);
 			}
-			Looper.RunUntilIdle();
+			idle = Looper.RunUntilIdle();
 			return Screen();
 		}
 
@@ -236,6 +239,7 @@ namespace Android
 		public static string Screen()
 		{
 			var s = new StringBuilder();
+			if (!idle) s.Append("(still busy after 30 s)\n");
 			if (Top == null) s.Append("(no activity: the app is closed)\n");
 			else
 			{
@@ -246,6 +250,7 @@ namespace Android
 					if (v.Id != 0 && shown != null) s.Append(Name(v.Id)).Append(": ").Append(shown).Append('\n');
 					if (v.Fragment is MapFragment f) s.Append(f.Map).Append('\n');
 				}
+				foreach (var i in Top.OptionsMenu.All().Where(i => i.ActionView != null)) s.Append(Name(i.ItemId)).Append(": ").Append(i.ActionView.Show()).Append('\n');
 				foreach (var d in Dialogs.Where(d => d.Owner == Top)) s.Append("dialog open: ").Append(d.Message).Append('\n');
 				s.Append("menu: ").Append(Top.OptionsMenu).Append('\n');
 			}

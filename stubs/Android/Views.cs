@@ -71,7 +71,7 @@ namespace Android.Views
 		public IMenuItem SetChecked(bool @checked) { Checked = @checked; return this; }
 		public IMenuItem SetIcon(int iconRes) { Icon = Device.Resource("drawable", iconRes); return this; }
 		internal IEnumerable<MenuItem> All() => new[] { this }.Concat(SubMenu?.Items.SelectMany(i => i.All()) ?? Enumerable.Empty<MenuItem>());
-		public override string ToString() => (ItemId > 0x7F000000 ? Device.Name(ItemId) + " " : "") + Title + (SubMenu != null ? " [" + SubMenu + "]" : "");
+		public override string ToString() => (ItemId > 0x7F000000 ? Device.Name(ItemId) + " " : "") + Title + (Icon != null ? " (" + Icon + ")" : "") + (SubMenu != null ? " [" + SubMenu + "]" : "");
 	}
 
 	public class Menu : ISubMenu
