@@ -1,4 +1,8 @@
-using Android;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using SolbeRa.Model.DT;
 using Xunit;
 
@@ -25,6 +29,21 @@ namespace SolbeRa.Tests
 			Assert.Equal(4, clsDTFirmaList.dtFIRMALIST.Rows.Count);
 			Assert.DoesNotContain("dialog open", Ekran);
 			Assert.DoesNotContain("busy", Ekran);
+		}
+
+		[Fact]
+		public void Harita_en_fazla_yuz_firmayi_isaretler()
+		{
+			var veri = Path.GetTempFileName();
+			new XElement("Portal", Enumerable.Range(1, 101).Select(i => new XElement("Firma", new XAttribute("FirmaID", i), new XAttribute("FirmaAdi", "Firma " + i),
+				new XAttribute("FirmaKonumLatitude", 40.8), new XAttribute("FirmaKonumLongitude", 29.4)))).Save(veri);
+			Baslat();
+			WebRequest.DefaultWebProxy = Portal(veri);
+			File.Delete(veri);
+			Yap("tap btnHarita");
+			Assert.Equal(100, Regex.Matches(Ekran, "marker_company").Count);
+			Assert.Contains("marker Firma 100 @", Ekran);
+			Assert.Equal(101, clsDTFirmaList.dtFIRMALIST.Rows.Count);
 		}
 
 		[Fact]

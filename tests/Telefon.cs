@@ -17,16 +17,17 @@ namespace SolbeRa.Tests
 	/// </summary>
 	public abstract class Telefon
 	{
-		static readonly PortalServer portal;
+		static readonly IWebProxy portal = Portal(null);
 
-		static Telefon()
+		// Starts a portal stand-in on a free port, with its data (null: portal.xml).
+		protected static IWebProxy Portal(string veri)
 		{
 			var bos = new TcpListener(IPAddress.Loopback, 0);
 			bos.Start();
 			var port = ((IPEndPoint)bos.LocalEndpoint).Port;
 			bos.Stop();
-			portal = new PortalServer(port);
-			WebRequest.DefaultWebProxy = new WebProxy("http://localhost:" + port);
+			new PortalServer(port, veri);
+			return new WebProxy("http://localhost:" + port);
 		}
 
 		protected string Ekran;
@@ -37,6 +38,7 @@ namespace SolbeRa.Tests
 			clsDTSektor.dtSEKTOR = new DataTable();
 			clsDTFirmaList.dtFIRMALIST = new DataTable();
 			clsDataTransfer.SektorAdi = null;
+			WebRequest.DefaultWebProxy = portal;
 			return Ekran = Device.Start(typeof(MainActivity).Assembly);
 		}
 
