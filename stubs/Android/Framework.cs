@@ -2,7 +2,6 @@
 // App, Graphics, Text, Locations and Webkit types that the app calls, behaving as Android does for
 // them, so that the app runs here on Mono. Not Android itself; see Device.cs for the phone.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;

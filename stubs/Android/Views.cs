@@ -65,10 +65,9 @@ namespace Android.Views
 		internal string Title, Icon;
 		internal View ActionView;
 		internal Menu SubMenu;
-		internal bool Checked;
 		public MenuItem(int id) { ItemId = id; }
 		public int ItemId { get; }
-		public IMenuItem SetChecked(bool @checked) { Checked = @checked; return this; }
+		public IMenuItem SetChecked(bool @checked) => this;
 		public IMenuItem SetIcon(int iconRes) { Icon = Device.Resource("drawable", iconRes); return this; }
 		internal IEnumerable<MenuItem> All() => new[] { this }.Concat(SubMenu?.Items.SelectMany(i => i.All()) ?? Enumerable.Empty<MenuItem>());
 		public override string ToString() => (ItemId > 0x7F000000 ? Device.Name(ItemId) + " " : "") + Title + (Icon != null ? " (" + Icon + ")" : "") + (SubMenu != null ? " [" + SubMenu + "]" : "");
