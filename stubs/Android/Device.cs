@@ -132,7 +132,7 @@ namespace Android
 				?? throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x") + " (" + folder + "/" + name + ")");
 		}
 		internal static XElement Xml(string folder, int id) => XElement.Load(Open(folder, id, ".axml", ".xml"));
-		internal static string Resource(string folder, int id) { Open(folder, id, ".png").Dispose(); return Name(id, "Drawable"); }
+		internal static string Drawable(int id) { Open("drawable", id, ".png").Dispose(); return Name(id, "Drawable"); }
 		internal static Type ViewType(string tag) => viewTypes.TryGetValue(tag.Split('.').Last(), out var t) ? t : null;
 
 		internal static void Background(Action work)

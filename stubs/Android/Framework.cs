@@ -250,7 +250,7 @@ namespace Android.App
 			public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
 			public Builder SetTicker(string tickerText) => this;
 			public Builder SetDefaults(NotificationDefaults defaults) => this;
-			public Builder SetSmallIcon(int icon) { Device.Resource("drawable", icon); return this; }
+			public Builder SetSmallIcon(int icon) { Device.Drawable(icon); return this; }
 			public Notification Build() => n;
 		}
 	}
@@ -271,7 +271,7 @@ namespace Android.Graphics
 	public class Bitmap : Java.Lang.Object { }
 	public static class BitmapFactory
 	{
-		public static Bitmap DecodeResource(Resources res, int id) { Device.Resource("drawable", id); return new Bitmap(); }
+		public static Bitmap DecodeResource(Resources res, int id) { Device.Drawable(id); return new Bitmap(); }
 	}
 	public struct Color
 	{

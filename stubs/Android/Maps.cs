@@ -150,7 +150,7 @@ namespace Android.Gms.Maps.Model
 
 	public static class BitmapDescriptorFactory
 	{
-		public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor { Name = Device.Resource("drawable", resourceId) };
+		public static BitmapDescriptor FromResource(int resourceId) => new BitmapDescriptor { Name = Device.Drawable(resourceId) };
 	}
 
 	public class Marker : Java.Lang.Object

@@ -68,7 +68,7 @@ namespace Android.Views
 		public MenuItem(int id) { ItemId = id; }
 		public int ItemId { get; }
 		public IMenuItem SetChecked(bool @checked) => this;
-		public IMenuItem SetIcon(int iconRes) { Icon = Device.Resource("drawable", iconRes); return this; }
+		public IMenuItem SetIcon(int iconRes) { Icon = Device.Drawable(iconRes); return this; }
 		internal IEnumerable<MenuItem> All() => new[] { this }.Concat(SubMenu?.Items.SelectMany(i => i.All()) ?? Enumerable.Empty<MenuItem>());
 		public override string ToString() => (ItemId > 0x7F000000 ? Device.Name(ItemId) + " " : "") + Title + (Icon != null ? " (" + Icon + ")" : "") + (SubMenu != null ? " [" + SubMenu + "]" : "");
 	}
@@ -300,7 +300,7 @@ namespace Android.Support.V7.App
 {
 	public class ActionBar
 	{
-		public void SetHomeAsUpIndicator(int resId) => Device.Resource("drawable", resId);
+		public void SetHomeAsUpIndicator(int resId) => Device.Drawable(resId);
 	}
 
 	public class AppCompatActivity : Activity
