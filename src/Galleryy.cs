@@ -6,6 +6,6 @@ namespace SolbeRa.Activities
     [MetaData("android.support.PARENT_ACTIVITY", Value = ".MainActivity")]
     public class Galleryy : Yonetim
     {
-        protected override string Sayfa => "http://portal.example/Galeri.aspx";
+        protected override string Sayfa => "https://portal.example/Galeri.aspx";
     }
 }

@@ -28,7 +28,7 @@ namespace SolbeRa.Activities
             web_view.Settings.JavaScriptEnabled = true;
 
             //Load the HTML page
-            web_view.LoadUrl("http://portal.example/Duyurular.aspx");
+            web_view.LoadUrl("https://portal.example/Duyurular.aspx");
             web_view.SetWebViewClient(new HelloWebViewClient());
         }
 

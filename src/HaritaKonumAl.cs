@@ -19,7 +19,7 @@ using System.Globalization;
 
 namespace SolbeRa.Activities
 {
-    [Activity(Label = "Harita", ParentActivity = typeof(HaritaKonumAl))]
+    [Activity(Label = "Harita", ParentActivity = typeof(MainActivity))]
     [MetaData("android.support.PARENT_ACTIVITY", Value = ".MainActivity")]
     public class HaritaKonumAl : BaseActivity, ILocationListener, GoogleMap.IInfoWindowAdapter, GoogleMap.IOnInfoWindowClickListener
     {
@@ -33,6 +33,7 @@ namespace SolbeRa.Activities
         private GoogleMap map;
         LocationManager locMgr;
         private Marker MarkerKonum;
+        private int deneme;
 
         private ProgressDialog dlg;
         #endregion
@@ -56,7 +57,6 @@ namespace SolbeRa.Activities
             dlg = new ProgressDialog(this);
             LoadWebservis.Mesaj(dlg);
 
-            WebSvc.SektorFrListAsync(true);
             WebSvc.SektorFrListCompleted += FirmaKonumCizServisi;
 
             if (clsDTFirmaList.dtFIRMALIST.Rows.Count == 0)
@@ -123,11 +123,13 @@ namespace SolbeRa.Activities
             {
                 if (e.Result == null)
                 {
+                    dlg.Dismiss();
                     return;
                 }
 
                 clsDTFirmaList.colOlustur();
                 clsDTFirmaList.dtFIRMALIST.Clear();
+                FirmaListesi.Clear();
                 foreach (var Frmlist in e.Result)
                 {
                     FirmaListesi.Add(new clsHaritaFirmaListesi()
@@ -145,7 +147,7 @@ namespace SolbeRa.Activities
             }
             catch (Exception)
             {
-                WebSvc.SektorFrListAsync(true);
+                // FirmaKonumCizServisi, attached to the same completion, sends the request again.
             }
         }
 
@@ -154,7 +156,10 @@ namespace SolbeRa.Activities
             try
             {
                 if (e.Result == null)
+                {
+                    dlg.Dismiss();
                     return;
+                }
 
                 HaritaAcilis = true;
                 int count = 0;
@@ -172,7 +177,14 @@ namespace SolbeRa.Activities
             }
             catch (Exception)
             {
-                WebSvc.SektorFrListAsync(true);
+                // After the last try the dialog closes with a message.
+                if (++deneme < Constants.intDenemeSayisi)
+                    WebSvc.SektorFrListAsync(true);
+                else
+                {
+                    dlg.Dismiss();
+                    Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+                }
             }
         }
 
@@ -221,6 +233,8 @@ namespace SolbeRa.Activities
                 map.UiSettings.MyLocationButtonEnabled = true;
                 map.MyLocationChange += Map_MyLocationChange;
                 map.MyLocationButtonClick += Map_MyLocationButtonClick;
+                // The firms are asked for once the map is there to draw their markers on.
+                WebSvc.SektorFrListAsync(true);
             };
             mapFragment.GetMapAsync(mapReadyCallback);
         }
@@ -381,6 +395,9 @@ namespace SolbeRa.Activities
                     txtFirmaAdi1 = searchfirma.JavaCast<AutoCompleteTextView>();
                     txtFirmaAdi1.SetTextColor(Color.White);
                     txtFirmaAdi1.SetWidth(500);
+                    txtFirmaAdi1.TextChanged -= TxtFirmaAdi_TextChanged;
+                    txtFirmaAdi1.Click -= TxtFirmaAdi_Click;
+                    txtFirmaAdi1.ItemClick -= TxtFirmaAdi_ItemClick;
                     txtFirmaAdi1.TextChanged += TxtFirmaAdi_TextChanged;
                     txtFirmaAdi1.Click += TxtFirmaAdi_Click;
                     txtFirmaAdi1.ItemClick += TxtFirmaAdi_ItemClick;

@@ -165,6 +165,8 @@ namespace SolbeRa.Activities
                 map.UiSettings.MapToolbarEnabled = false;
                 map.MyLocationEnabled = true;
                 map.UiSettings.MyLocationButtonEnabled = true;
+                map.MyLocationChange -= Map_MyLocationChange;
+                map.MyLocationButtonClick -= Map_MyLocationButtonClick;
                 map.MyLocationChange += Map_MyLocationChange;
                 map.MyLocationButtonClick += Map_MyLocationButtonClick;
             };
@@ -238,8 +240,7 @@ namespace SolbeRa.Activities
         }
 
         /// <summary>
-        /// Any download failure returns Constants.strException in place of JSON, and that text is
-        /// then handed to the JSON parser.
+        /// Any download failure returns Constants.strException in place of JSON.
         /// </summary>
         private async Task<string> FnHttpRequest(string strUri)
         {
@@ -272,6 +273,11 @@ namespace SolbeRa.Activities
             // cultures produce are replaced with dots for the URL.
             string strUrl = string.Format(Constants.strGoogleDirectionUrl, (Konum.Latitude.ToString().Replace(',', '.') + "," + Konum.Longitude.ToString().Replace(',', '.')), (VarisNoktasi.Latitude.ToString().Replace(',', '.') + "," + VarisNoktasi.Longitude.ToString().Replace(',', '.')));
             var strResult = await FnHttpRequest(strUrl);
+            if (strResult == Constants.strException)
+            {
+                Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+                return;
+            }
             FnSetDirectionQuery(strResult);
         }
 
@@ -406,8 +412,8 @@ namespace SolbeRa.Activities
                 Toast.MakeText(this, Constants.strNoKonum.ToTrCevirString(), ToastLength.Long).Show();
             }
 
-            // This runs on every resume, so the map handlers are subscribed again each time the
-            // activity comes back to the front.
+            // This runs on every resume; the map handlers are taken off before they are subscribed
+            // again, so each runs once.
             HaritaOlustur();
         }
 
@@ -463,7 +469,7 @@ namespace SolbeRa.Activities
                 StartActivity(activity2);
             }
 
-            if (id == Resource.Id.menu_Rota)
+            if (id == Resource.Id.menu_Rota && map != null)
             {
                 // This redraws using the last known position. If no fix has arrived yet, that
                 // position is still 0,0.

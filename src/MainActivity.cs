@@ -39,6 +39,7 @@ namespace SolbeRa.Activities
         private DrawerLayout drawerLayout;
         private NavigationView navigationView;
         ProgressDialog dlg;
+        int deneme;
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -193,12 +194,15 @@ namespace SolbeRa.Activities
         {
             try
             {
-                // The list is cleared before the null check, so an empty result still leaves no
-                // link items to match.
+                // The list and the menu are reset before the null check, so an empty result still
+                // leaves no link items to match, and a retry does not add the groups again.
                 MenuListe.Clear();
+                navigationView.Menu.Clear();
+                navigationView.InflateMenu(Resource.Menu.sol_menu);
 
                 if (e.Result == null)
                 {
+                    dlg.Dismiss();
                     return;
                 }
 
@@ -228,9 +232,14 @@ namespace SolbeRa.Activities
             catch (System.Exception)
             {
                 // On an exception the request is sent again, and this handler stays subscribed. A
-                // failure that keeps happening therefore retries with no limit, and the progress
-                // dialog stays open.
-                WebSvc.SmGetirAsync(true);
+                // failure that keeps happening closes the dialog with a message after the last try.
+                if (++deneme < Constants.intDenemeSayisi)
+                    WebSvc.SmGetirAsync(true);
+                else
+                {
+                    dlg.Dismiss();
+                    Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+                }
             }
         }
         private void ListItemClicked(int position)

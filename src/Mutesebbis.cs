@@ -6,6 +6,6 @@ namespace SolbeRa.Activities
     [MetaData("android.support.PARENT_ACTIVITY", Value = ".MainActivity")]
     public class Mutesebbis : Yonetim
     {
-        protected override string Sayfa => "http://portal.example/Mutesebbis.aspx";
+        protected override string Sayfa => "https://portal.example/Mutesebbis.aspx";
     }
 }

@@ -72,6 +72,7 @@ namespace SolbeRa.Activities
 		string[] resimAdresleri = new string[4];
 
 		ProgressDialog dlg;
+		int deneme;
 
 		#endregion
 
@@ -102,6 +103,9 @@ namespace SolbeRa.Activities
 			base.OnCreate(bundle);
 
 			FirmaID = Intent.GetStringExtra("FirmaID");
+			// The previous firm's location is not used for this one before its details load.
+			clsDataTransfer.FrKonumLatitude = 0;
+			clsDataTransfer.FrKonumLongitude = 0;
 			lblFirmaAdi = FindViewById<TextView>(Resource.Id.lblFirmaAdi);
 			lblFrTelefon = FindViewById<TextView>(Resource.Id.lblFrTelefon);
 			lblFrTelefon2 = FindViewById<TextView>(Resource.Id.lblFrTelefon2);
@@ -346,8 +350,15 @@ namespace SolbeRa.Activities
 			catch (System.Exception wse)
 			{
 				// Any exception repeats the same request. The handler stays attached, so its
-				// completion runs this method again.
-				WebSvc.FrBilgisiGetirAsync(FirmaID, true);
+				// completion runs this method again. After the last try the dialog closes with a
+				// message.
+				if (++deneme < Constants.intDenemeSayisi)
+					WebSvc.FrBilgisiGetirAsync(FirmaID, true);
+				else
+				{
+					dlg.Dismiss();
+					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+				}
 			}
 		}
 

@@ -45,6 +45,8 @@ namespace SolbeRa.Activities
 
 		int i;
 
+		int deneme;
+
 		WebServis.SolbeRa WebSvc = new WebServis.SolbeRa();
 
 		#endregion
@@ -169,6 +171,7 @@ namespace SolbeRa.Activities
 			{
 				if (e.Result == null)
 				{
+					progress.Dismiss();
 					return;
 				}
 
@@ -176,6 +179,7 @@ namespace SolbeRa.Activities
 				// cache keeps every sector.
 				clsDTFirmaList.colOlustur();
 				clsDTFirmaList.dtFIRMALIST.Clear();
+				yeniListe.Clear();
 
 				foreach (FrList item in e.Result)
 				{
@@ -209,7 +213,14 @@ namespace SolbeRa.Activities
 			catch (System.Exception wsE)
 			{
 				// A failure reissues the request; the attached handler runs again on completion.
-				WebSvc.SektorFrListAsync(true);
+				// After the last try the dialog closes with a message.
+				if (++deneme < Constants.intDenemeSayisi)
+					WebSvc.SektorFrListAsync(true);
+				else
+				{
+					progress.Dismiss();
+					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+				}
 			}
 		}
 

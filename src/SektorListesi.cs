@@ -31,6 +31,7 @@ namespace SolbeRa.Activities
 		ListView lstSektorListe;
 		WebServis.SolbeRa WebSvc = new WebServis.SolbeRa();
 		ProgressDialog dlg;
+		int deneme;
 
 		#endregion
 
@@ -79,6 +80,7 @@ namespace SolbeRa.Activities
 			{
 				if (e.Result == null)
 				{
+					dlg.Dismiss();
 					return;
 				}
 
@@ -90,6 +92,7 @@ namespace SolbeRa.Activities
 					// order, the same order as yeniListe.
 					clsDTSektor.colOlustur();
 					clsDTSektor.dtSEKTOR.Clear();
+					yeniListe.Clear();
 					foreach (string item in e.Result)
 					{
 						yeniListe.Add(new clsSektorListesi()
@@ -109,8 +112,15 @@ namespace SolbeRa.Activities
 
 			catch (System.Exception wsse)
 			{
-				// A failure reissues the request; this handler runs again on completion.
-				WebSvc.SektorListAsync(true);
+				// A failure reissues the request; this handler runs again on completion. After the
+				// last try the dialog closes with a message.
+				if (++deneme < Constants.intDenemeSayisi)
+					WebSvc.SektorListAsync(true);
+				else
+				{
+					dlg.Dismiss();
+					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+				}
 			}
 		}
 

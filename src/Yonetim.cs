@@ -15,7 +15,7 @@ namespace SolbeRa.Activities
 
         protected override int LayoutResource => Resource.Layout.yonetim;
 
-        protected virtual string Sayfa => "http://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93";
+        protected virtual string Sayfa => "https://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93";
  
 
 

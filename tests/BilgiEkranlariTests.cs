@@ -50,7 +50,7 @@ namespace SolbeRa.Tests
 			Baslat();
 			Assert.Contains("> notification: OBVERA Mobil Duyurular: Bölgede 15 Mayıs'ta planlı elektrik kesintisi yapılacaktır.\n> notification: OBVERA Mobil Duyurular: İş sağlığı", Ekran);
 			Assert.DoesNotContain("notification shown: Bölgede", Ekran);
-			Assert.Contains("== Haberler: Haberler\nwebView1: http://portal.example/Duyurular.aspx", Yap("notification"));
+			Assert.Contains("== Haberler: Haberler\nwebView1: https://portal.example/Duyurular.aspx", Yap("notification"));
 			Assert.DoesNotContain("notification shown", Ekran);
 		}
 
@@ -84,10 +84,10 @@ namespace SolbeRa.Tests
 		}
 
 		[Theory]
-		[InlineData("Duyurular", "webView1", "http://portal.example/Duyurular.aspx", "mnSon", "mnAnaProje")]
-		[InlineData("Yönetim Kurulu", "axWebBrowser1", "http://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93", "ActionBack", "ActionHome")]
-		[InlineData("Galeri", "axWebBrowser1", "http://portal.example/Galeri.aspx", "ActionBack", "ActionHome")]
-		[InlineData("Müteşebbis Heyeti", "axWebBrowser1", "http://portal.example/Mutesebbis.aspx", "ActionBack", "ActionHome")]
+		[InlineData("Duyurular", "webView1", "https://portal.example/Duyurular.aspx", "mnSon", "mnAnaProje")]
+		[InlineData("Yönetim Kurulu", "axWebBrowser1", "https://portal.example/Yonetim.aspx?id=b13e2c3d-7558-403f-bc60-a0db89f81a93", "ActionBack", "ActionHome")]
+		[InlineData("Galeri", "axWebBrowser1", "https://portal.example/Galeri.aspx", "ActionBack", "ActionHome")]
+		[InlineData("Müteşebbis Heyeti", "axWebBrowser1", "https://portal.example/Mutesebbis.aspx", "ActionBack", "ActionHome")]
 		public void Portal_sayfasi_baglantilarda_gezinir_ve_geri_doner(string oge, string web, string sayfa, string geri, string anaSayfa)
 		{
 			Baslat();

@@ -69,8 +69,8 @@ namespace SolbeRa.Tests
 		public void Firma_arama_adlari_onerir_ve_secilen_firmanin_haritasini_acar()
 		{
 			Harita();
-			Assert.Contains("action_ara: gü\n  ~ Güneş Kimya Boya San. A.Ş. / A:121 / P:2\n", Yap("menu action_ara", "type action_ara gü"));
-			Assert.Contains("> opened: VIEW http://maps.google.com/maps?q=40.79679870605", Yap("pick action_ara 0"));
+			Assert.Contains("action_ara: gü\n  ~ Güneş Kimya Boya San. A.Ş. / A:121 / P:2\n", Yap("menu action_ara", "menu action_ara", "type action_ara gü"));
+			Assert.Single(Regex.Matches(Yap("pick action_ara 0"), "> opened: VIEW http://maps.google.com/maps\\?q=40.79679870605"));
 			Assert.Contains("> toast: Seçilen firmaya ait konum bilgisi bulunmamaktadır.", Yap("type action_ara ağa", "pick action_ara 0"));
 			Assert.DoesNotContain("opened", Ekran);
 		}
@@ -108,6 +108,16 @@ namespace SolbeRa.Tests
 				+ "  marker Şu anda buradasınız. @ 40.81,29.42 ic_woman2\n"
 				+ "  marker " + Isiklar + " @ 40.8041,29.4187 addmarker\n"
 				+ "  route 40.81,29.42 > 40.8041,29.4187\n", Rota());
+		}
+
+		[Fact]
+		public void Yol_alinamazsa_rota_uyarir_ve_isaretler_kalir()
+		{
+			Harita();
+			Yap("marker " + Isiklar);
+			WebRequest.DefaultWebProxy = new WebProxy("http://localhost:1");
+			Assert.Contains("  marker " + Isiklar + " @ 40.8041,29.4187 addmarker\nmenu", Yap("gps 40.81 29.42"));
+			Assert.Contains("> toast: Sunucuya ulaşılamadı", Ekran);
 		}
 
 		[Fact]

@@ -8,6 +8,8 @@ namespace SolbeRa.Model
 		public const string strNoKonumIzin = "Konum izni gerekli. İzin verdikten sonra tekrar deneyiniz.";
 		public const string strException = "Bir hata oluştu: ";
 		public const string strPleaseWait = "Yükleniyor, lütfen bekleyiniz...";
+		// How many times in all a failed web service request is sent before the screen gives up.
+		public const int intDenemeSayisi = 3;
 		public const string strGoogleDirectionUrl = "http://maps.googleapis.com/maps/api/directions/json?origin={0}&destination={1}";
 	}
 }

@@ -53,6 +53,7 @@ namespace Android.Views
 	{
 		IMenuItem Add(int groupId, int itemId, int order, string title);
 		ISubMenu AddSubMenu(string title);
+		void Clear();
 	}
 
 	public interface ISubMenu : IMenu
@@ -88,6 +89,7 @@ namespace Android.Views
 			var item = (MenuItem)Add(0, 0, 0, title);
 			return item.SubMenu = new Menu { Item = item };
 		}
+		public void Clear() => Items.Clear();
 		internal IEnumerable<MenuItem> All() => Items.SelectMany(i => i.All());
 		public override string ToString() => string.Join(" | ", Items);
 	}
@@ -134,7 +136,7 @@ namespace Android.Views
 			if (view.Fragment != null) activity.FragmentManager.Fragments[view.Id] = view.Fragment;
 			if (view is TextView text) text.text = Attr(e, "text");
 			if (view is Android.Support.Design.Widget.NavigationView nav && Attr(e, "menu") != null)
-				new MenuInflater().Inflate(Device.ResourceId("Menu", Attr(e, "menu")), nav.Menu);
+				nav.InflateMenu(Device.ResourceId("Menu", Attr(e, "menu")));
 			foreach (var child in e.Elements()) ((ViewGroup)view).AddView(Build(child));
 			return view;
 		}
@@ -286,6 +288,7 @@ namespace Android.Support.Design.Widget
 	{
 		public IMenu Menu { get; } = new Android.Views.Menu();
 		public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
+		public void InflateMenu(int resId) => new MenuInflater().Inflate(resId, Menu);
 		internal void Select(IMenuItem item) => NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs { MenuItem = item });
 		internal override string Show() => Menu.ToString();
 
