@@ -178,13 +178,8 @@ namespace SolbeRa.Activities
             catch (Exception)
             {
                 // After the last try the dialog closes with a message.
-                if (++deneme < Constants.intDenemeSayisi)
+                if (LoadWebservis.TekrarDene(this, dlg, ref deneme))
                     WebSvc.SektorFrListAsync(true);
-                else
-                {
-                    dlg.Dismiss();
-                    Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
-                }
             }
         }
 

@@ -233,13 +233,8 @@ namespace SolbeRa.Activities
             {
                 // On an exception the request is sent again, and this handler stays subscribed. A
                 // failure that keeps happening closes the dialog with a message after the last try.
-                if (++deneme < Constants.intDenemeSayisi)
+                if (LoadWebservis.TekrarDene(this, dlg, ref deneme))
                     WebSvc.SmGetirAsync(true);
-                else
-                {
-                    dlg.Dismiss();
-                    Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
-                }
             }
         }
         private void ListItemClicked(int position)

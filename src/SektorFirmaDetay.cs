@@ -352,13 +352,8 @@ namespace SolbeRa.Activities
 				// Any exception repeats the same request. The handler stays attached, so its
 				// completion runs this method again. After the last try the dialog closes with a
 				// message.
-				if (++deneme < Constants.intDenemeSayisi)
+				if (LoadWebservis.TekrarDene(this, dlg, ref deneme))
 					WebSvc.FrBilgisiGetirAsync(FirmaID, true);
-				else
-				{
-					dlg.Dismiss();
-					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
-				}
 			}
 		}
 

@@ -214,13 +214,8 @@ namespace SolbeRa.Activities
 			{
 				// A failure reissues the request; the attached handler runs again on completion.
 				// After the last try the dialog closes with a message.
-				if (++deneme < Constants.intDenemeSayisi)
+				if (LoadWebservis.TekrarDene(this, progress, ref deneme))
 					WebSvc.SektorFrListAsync(true);
-				else
-				{
-					progress.Dismiss();
-					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
-				}
 			}
 		}
 

@@ -114,13 +114,8 @@ namespace SolbeRa.Activities
 			{
 				// A failure reissues the request; this handler runs again on completion. After the
 				// last try the dialog closes with a message.
-				if (++deneme < Constants.intDenemeSayisi)
+				if (LoadWebservis.TekrarDene(this, dlg, ref deneme))
 					WebSvc.SektorListAsync(true);
-				else
-				{
-					dlg.Dismiss();
-					Toast.MakeText(this, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
-				}
 			}
 		}
 

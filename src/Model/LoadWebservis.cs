@@ -1,4 +1,6 @@
 using Android.App;
+using Android.Content;
+using Android.Widget;
 
 namespace SolbeRa.Model
 {
@@ -8,6 +10,17 @@ namespace SolbeRa.Model
 		{
 			dlg.SetMessage(Constants.strPleaseWait);
 			dlg.Show();
+		}
+
+		// Counts a failed request: true while it may be sent again, else the dialog closes with a
+		// message.
+		public static bool TekrarDene(Context context, ProgressDialog dlg, ref int deneme)
+		{
+			if (++deneme < Constants.intDenemeSayisi)
+				return true;
+			dlg.Dismiss();
+			Toast.MakeText(context, Constants.strWebServis.ToTrCevirString(), ToastLength.Long).Show();
+			return false;
 		}
 	}
 }
