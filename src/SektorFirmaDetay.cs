@@ -175,7 +175,7 @@ namespace SolbeRa.Activities
 				}
 			}
 
-			catch (System.Exception exw)
+			catch (System.Exception)
 			{
 
 			}
@@ -195,7 +195,7 @@ namespace SolbeRa.Activities
 					StartActivity(email);
 				}
 			}
-			catch (System.Exception ex)
+			catch (System.Exception)
 			{
 				Toast.MakeText(this, "Kurulu posta servisi bulunamadı.".ToTrCevirString(), ToastLength.Long).Show();
 			}
@@ -215,7 +215,7 @@ namespace SolbeRa.Activities
 				}
 
 			}
-			catch (System.Exception exw)
+			catch (System.Exception)
 			{
 
 			}
@@ -233,7 +233,7 @@ namespace SolbeRa.Activities
 				}
 			}
 
-			catch (System.Exception exw)
+			catch (System.Exception)
 			{
 
 			}
@@ -347,7 +347,7 @@ namespace SolbeRa.Activities
 
 			}
 
-			catch (System.Exception wse)
+			catch (System.Exception)
 			{
 				// Any exception repeats the same request. The handler stays attached, so its
 				// completion runs this method again. After the last try the dialog closes with a

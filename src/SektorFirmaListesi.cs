@@ -210,7 +210,7 @@ namespace SolbeRa.Activities
 				progress.Dismiss();
 			}
 
-			catch (System.Exception wsE)
+			catch (System.Exception)
 			{
 				// A failure reissues the request; the attached handler runs again on completion.
 				// After the last try the dialog closes with a message.

@@ -110,7 +110,7 @@ namespace SolbeRa.Activities
 				dlg.Dismiss();
 			}
 
-			catch (System.Exception wsse)
+			catch (System.Exception)
 			{
 				// A failure reissues the request; this handler runs again on completion. After the
 				// last try the dialog closes with a message.
