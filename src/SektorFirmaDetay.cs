@@ -311,8 +311,8 @@ namespace SolbeRa.Activities
 				}
 
 				Title = e.Result.FirmaAdi;
-				lblFirmaAdi.Text = e.Result.FirmaAdi.ToString(); ;
-				lblFrTelefon.Text = e.Result.FirmaTelefon.ToString(); ;
+				lblFirmaAdi.Text = e.Result.FirmaAdi.ToString();
+				lblFrTelefon.Text = e.Result.FirmaTelefon.ToString();
 				lblFrTelefon2.Text = e.Result.FirmaTelefon2.ToString();
 				lblFrFaks.Text = e.Result.FirmaFaks.ToString();
 				// Address, district, city and country are joined with single spaces.
