@@ -399,7 +399,7 @@ namespace SolbeRa.Activities
 
             // Updates from the network provider keep OnProviderEnabled and OnProviderDisabled
             // firing. The positions themselves come from the map's MyLocationChange event.
-            locMgr = GetSystemService("location") as LocationManager;
+            locMgr = GetSystemService(LocationService) as LocationManager;
 
             if (locMgr.AllProviders.Contains(LocationManager.NetworkProvider)
                 && locMgr.IsProviderEnabled(LocationManager.NetworkProvider))

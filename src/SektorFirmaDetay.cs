@@ -258,7 +258,7 @@ namespace SolbeRa.Activities
 			{
 				// Below API 23, location permission is granted at install, so the map opens
 				// without a runtime check.
-				if ((int)Build.VERSION.SdkInt < 23)
+				if (Build.VERSION.SdkInt < BuildVersionCodes.M)
 				{
 					// InvariantCulture keeps a dot as the decimal sign. Under Turkish culture,
 					// 40.5 and 29.25 would format as "40,5,29,25" and break the lat,lng pair.
