@@ -465,8 +465,8 @@ namespace SolbeRa.Activities
 
             if (id == Resource.Id.menu_home)
             {
-                var activity2 = new Intent(this, typeof(MainActivity));
-                StartActivity(activity2);
+                var mainActivity = new Intent(this, typeof(MainActivity));
+                StartActivity(mainActivity);
             }
 
             if (id == Resource.Id.menu_Rota && map != null)

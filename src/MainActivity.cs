@@ -73,44 +73,44 @@ namespace SolbeRa.Activities
                 {
                     if (e.MenuItem.ItemId == Resource.Id.menu_Hakkimizda)
                     {
-                        var activity3 = new Intent(this, typeof(Hakkimizda));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(Hakkimizda));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_SurumBilgi)
                     {
-                        var activity3 = new Intent(this, typeof(SurumBilgisi));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(SurumBilgisi));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Duyurular)
                     {
-                        var activity3 = new Intent(this, typeof(Haberler));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(Haberler));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Idare)
                     {
-                        var activity3 = new Intent(this, typeof(Yonetim));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(Yonetim));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Sektorler)
                     {
-                        var activity3 = new Intent(this, typeof(SektorListesi));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(SektorListesi));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Galeri)
                     {
-                        var activity3 = new Intent(this, typeof(Galleryy));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(Galleryy));
+                        StartActivity(intent);
                     }
 
                     if (e.MenuItem.ItemId == Resource.Id.menu_Mutesebbis)
                     {
-                        var activity3 = new Intent(this, typeof(Mutesebbis));
-                        StartActivity(activity3);
+                        var intent = new Intent(this, typeof(Mutesebbis));
+                        StartActivity(intent);
                     }
                 }
                 else

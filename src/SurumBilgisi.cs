@@ -81,8 +81,8 @@ namespace SolbeRa.Activities
             switch (item.ItemId)
             {
                 case Resource.Id.ActionHome:
-                    Intent intent3 = new Intent(this, typeof(MainActivity));
-                    StartActivity(intent3);
+                    Intent mainActivity = new Intent(this, typeof(MainActivity));
+                    StartActivity(mainActivity);
                     break;
             }
             return base.OnOptionsItemSelected(item);

@@ -51,16 +51,16 @@ namespace SolbeRa.Activities
             switch (item.ItemId)
             {
                 case Resource.Id.ActionHome:
-                    Intent intent3 = new Intent(this, typeof(MainActivity));
-                    StartActivity(intent3);
+                    Intent mainActivity = new Intent(this, typeof(MainActivity));
+                    StartActivity(mainActivity);
                     break;
                 case Resource.Id.ActionBack:
                     if (web_view.CanGoBack())
                         web_view.GoBack();
                     else
                     {
-                        Intent intent4 = new Intent(this, typeof(MainActivity));
-                        StartActivity(intent4);
+                        Intent intentAnaEkran = new Intent(this, typeof(MainActivity));
+                        StartActivity(intentAnaEkran);
                     }
                     return true;
             }
