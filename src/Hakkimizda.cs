@@ -46,7 +46,7 @@ namespace SolbeRa.Activities
             {
                 if (e.Result == null)
                     return;
-                lblHakkimizda.Text = e.Result.ToString();
+                lblHakkimizda.Text = e.Result;
             }
             catch (System.Exception)
             {

@@ -203,7 +203,7 @@ namespace SolbeRa.Activities
             }
             catch (Java.Lang.Exception ex)
             {
-                Toast.MakeText(this, Constants.strException.ToTrCevirString() + ex.Message.ToString().ToTrCevirString(), ToastLength.Long).Show();
+                Toast.MakeText(this, Constants.strException.ToTrCevirString() + ex.Message.ToTrCevirString(), ToastLength.Long).Show();
             }
         }
 
@@ -411,7 +411,7 @@ namespace SolbeRa.Activities
         public Android.Views.View GetInfoWindow(Marker marker)
         {
             View v = LayoutInflater.Inflate(Resource.Layout.CustomLayoutForInfoWindow, null, false);
-            TextView lbl = (TextView)v.FindViewById(Resource.Id.txttitle);
+            TextView lbl = v.FindViewById<TextView>(Resource.Id.txttitle);
             lbl.Text = marker.Title;
             return v;
         }

@@ -140,7 +140,7 @@ namespace SolbeRa.Activities
             }
             catch (Java.Lang.Exception ex)
             {
-                Toast.MakeText(this, Constants.strException.ToTrCevirString() + ex.Message.ToString().ToTrCevirString(), ToastLength.Long).Show();
+                Toast.MakeText(this, Constants.strException.ToTrCevirString() + ex.Message.ToTrCevirString(), ToastLength.Long).Show();
             }
         }
 

@@ -169,7 +169,7 @@ namespace SolbeRa.Activities
 				// pre-fills the dialer and places no call itself.
 				if (lblFrTelefon2.Text != "")
 				{
-					Android.Net.Uri uriFrTel2 = Android.Net.Uri.Parse("tel:" + lblFrTelefon2.Text.ToString());
+					Android.Net.Uri uriFrTel2 = Android.Net.Uri.Parse("tel:" + lblFrTelefon2.Text);
 					Intent intentFrTel2 = new Intent(Intent.ActionDial, uriFrTel2);
 					StartActivity(intentFrTel2);
 				}
@@ -209,7 +209,7 @@ namespace SolbeRa.Activities
 				{
 					// The label text is used as the URI exactly as shown. Any failure to start the
 					// intent is ignored.
-					Android.Net.Uri uriWebCek = Android.Net.Uri.Parse(lblFrWebSitesi.Text.ToString());
+					Android.Net.Uri uriWebCek = Android.Net.Uri.Parse(lblFrWebSitesi.Text);
 					Intent intentFrWebCek = new Intent(Intent.ActionView, uriWebCek);
 					StartActivity(intentFrWebCek);
 				}
@@ -227,7 +227,7 @@ namespace SolbeRa.Activities
 			{
 				if (lblFrTelefon.Text != "")
 				{
-					Android.Net.Uri uriFrTel = Android.Net.Uri.Parse("tel:" + lblFrTelefon.Text.ToString());
+					Android.Net.Uri uriFrTel = Android.Net.Uri.Parse("tel:" + lblFrTelefon.Text);
 					Intent intentFrTel = new Intent(Intent.ActionDial, uriFrTel);
 					StartActivity(intentFrTel);
 				}

@@ -151,7 +151,7 @@ namespace SolbeRa.Activities
 			try
 			{
 				// SektorFirmaDetay reads this FirmaID extra to load the firm.
-				if (yeniListeArama[e.Position].FirmaAdi.ToString().Length > 0)
+				if (yeniListeArama[e.Position].FirmaAdi.Length > 0)
 				{
 					Intent SektorFirmaIntent = new Intent(this, typeof(SektorFirmaDetay));
 					SektorFirmaIntent.PutExtra("FirmaID", yeniListeArama[e.Position].FirmaID.ToString());
@@ -161,7 +161,7 @@ namespace SolbeRa.Activities
 
 			catch (System.Exception fex)
 			{
-				Toast.MakeText(this, fex.Message.ToString(), ToastLength.Long).Show();
+				Toast.MakeText(this, fex.Message, ToastLength.Long).Show();
 			}
 		}
 

@@ -123,19 +123,19 @@ namespace SolbeRa.Activities
 		{
 			try
 			{
-				if (yeniListe[e.Position].sektorAdi.ToString().Length > 0)
+				if (yeniListe[e.Position].sektorAdi.Length > 0)
 				{
 					Intent SektorFirmaIntent = new Intent(this, typeof(SektorFirmaListesi));
 					// Must be set before StartActivity, because SektorFirmaListesi reads it in
 					// OnCreate.
-					clsDataTransfer.SektorAdi = yeniListe[e.Position].sektorAdi.ToString();
+					clsDataTransfer.SektorAdi = yeniListe[e.Position].sektorAdi;
 					StartActivity(SektorFirmaIntent);
 				}
 			}
 
 			catch (System.Exception sex)
 			{
-				Toast.MakeText(this, sex.Message.ToString().ToTrCevirString(), ToastLength.Long).Show();
+				Toast.MakeText(this, sex.Message.ToTrCevirString(), ToastLength.Long).Show();
 			}
 		}
 
