@@ -219,10 +219,9 @@ namespace Android.App
 		internal readonly Context Owner;
 		internal string Message;
 		public ProgressDialog(Context context) { Owner = context; }
-		public bool IsShowing { get; private set; }
 		public void SetMessage(string message) => Message = message;
-		public void Show() { IsShowing = true; Device.Dialogs.Add(this); Device.Event("dialog: " + Message); }
-		public void Dismiss() { IsShowing = false; Device.Dialogs.Remove(this); }
+		public void Show() { Device.Dialogs.Add(this); Device.Event("dialog: " + Message); }
+		public void Dismiss() => Device.Dialogs.Remove(this);
 	}
 
 	[Flags] public enum PendingIntentFlags { UpdateCurrent = 0x8000000 }
