@@ -107,7 +107,7 @@ namespace Android
 		}
 
 		internal static void Event(string text) => Events.Add(text);
-		internal static string ManifestValue(string name) => manifest.Attributes().First(a => a.Name.LocalName == name).Value;
+		internal static string ManifestValue(string name) => LayoutInflater.Attr(manifest, name);
 
 		internal static object Service(string name) =>
 			name == Context.NotificationService ? new NotificationManager()
@@ -149,7 +149,7 @@ namespace Android
 			{
 				var activity = (Activity)Activator.CreateInstance(intent.Component);
 				activity.Intent = intent;
-				activity.Title = intent.Component.GetCustomAttribute<ActivityAttribute>()?.Label ?? manifest.Element("application")?.Attributes().First(a => a.Name.LocalName == "label").Value;
+				activity.Title = intent.Component.GetCustomAttribute<ActivityAttribute>()?.Label ?? LayoutInflater.Attr(manifest.Element("application"), "label");
 				Top?.Pause();
 				Activities.Add(activity);
 				Event("started: " + intent.Component.Name);
